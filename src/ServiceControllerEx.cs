@@ -211,7 +211,7 @@ namespace ServiceTuner
 			try
 			{	
 				RegistryKey subkey = Registry.LocalMachine.OpenSubKey (@"SYSTEM\CurrentControlSet\Services\" + this.ServiceName,true);
-				RegistryKey key = Registry.LocalMachine.OpenSubKey(@"\SOFTWARE\Microsoft\Windows NT\CurrentVersion");
+				RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion");
 				string system_root="";
 				if (key != null) 
 				{
