@@ -14,7 +14,7 @@ namespace ServiceTuner
 	/// </summary>
 	public class ServiceControllerEx:ServiceController
 	{
-		private RegistryKey services_list = Registry.LocalMachine.OpenSubKey (@"SYSTEM\CurrentControlSet\Services",true);
+		private RegistryKey services_list = Registry.LocalMachine.OpenSubKey (@"SYSTEM\CurrentControlSet\Services");
 		
 
 
@@ -52,6 +52,7 @@ namespace ServiceTuner
 					{
 						desc = subkey.GetValue ("Description").ToString ();
 					}
+					subkey.Close();
 
 					if(desc!="")
 					{
@@ -87,6 +88,7 @@ namespace ServiceTuner
 					{
 						start_value = subkey.GetValue ("Start").ToString ();
 					}
+					subkey.Close();
 					if(start_value!="")
 					{
 
@@ -156,6 +158,7 @@ namespace ServiceTuner
 					// An int is stored as REG_DWORD; opening the key for writing needs rights to
 					// change HKLM.
 					subkey.SetValue("Start",start_value);
+					subkey.Close();
 				}
 			}
 
@@ -175,6 +178,7 @@ namespace ServiceTuner
 					{
 						exe = subkey.GetValue ("ImagePath").ToString ();
 					}
+					subkey.Close();
 
 					if(exe!="")
 					{
@@ -205,7 +209,7 @@ namespace ServiceTuner
 		{
 
 			// Returns null for drivers and the exception text on failure. The success message is
-			// returned once sc.exe has started; its exit code and output are not read.
+			// returned once sc.exe has finished; its exit code is not read.
 			string return_str = "";
 
 			try
@@ -216,11 +220,13 @@ namespace ServiceTuner
 				if (key != null) 
 				{
 					system_root = key.GetValue("SystemRoot").ToString();
+					key.Close();
 				}
 
 				if((int.Parse(subkey.GetValue("Type").ToString())!=1)&&
 					(int.Parse(subkey.GetValue("Type").ToString())!=2))
 				{
+					subkey.Close();
 
 					if(this.Status.ToString().Equals("Running"))
 					{
@@ -231,6 +237,7 @@ namespace ServiceTuner
 						else
 						{
 							return_str="Service can not be stopped";
+							return (return_str);
 						}
 					}
 
@@ -242,12 +249,15 @@ namespace ServiceTuner
 					uninstall_process.StartInfo.FileName=Path.Combine(system_root,@"system32\sc.exe");
 					uninstall_process.StartInfo.CreateNoWindow=true;
 					uninstall_process.Start();
+					uninstall_process.StandardOutput.ReadToEnd();
+					uninstall_process.Close();
 					return_str = this.ServiceName + " is unisntalled";
 
 					return (return_str);
 				}
 				else
 				{
+					subkey.Close();
 					return (null);
 				}
 			}

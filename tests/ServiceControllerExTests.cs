@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.ServiceProcess;
-using System.Threading;
 using Microsoft.Win32;
 using ServiceTuner;
 using Xunit;
@@ -82,10 +81,6 @@ public class ServiceControllerExTests
 
 		Assert.Equal("doomedsvc is unisntalled",service.Uninstall());
 		Assert.Equal(ServiceControllerStatus.Stopped,service.Status);
-		for(int wait=0;wait<100&&ServiceController.GetServices().Any(s=>s.ServiceName=="doomedsvc");wait++)
-		{
-			Thread.Sleep(200);
-		}
 		Assert.DoesNotContain(ServiceController.GetServices(),s=>s.ServiceName=="doomedsvc");
 	}
 }
