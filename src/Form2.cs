@@ -114,15 +114,15 @@ namespace ServiceTuner
 			this.listView1.Columns.Add("Service Name",-2,HorizontalAlignment.Left);
 			this.listView1.Columns.Add("Startup Type",-2,HorizontalAlignment.Left);
 			ServiceController[] Services = ServiceController.GetServices();
-			foreach (ServiceController ServiceList in Services)
+			foreach (ServiceController Controller in Services)
 			{
 					// ServiceController accepts a display name as well as a service name;
 					// StartupType comes back null for driver entries and as exception text when
 					// the registry read fails.
-					ServiceControllerEx Module=new ServiceControllerEx(ServiceList.DisplayName);
-					ListViewItem ListOfModules=new ListViewItem(Module.DisplayName);		
-					ListOfModules.SubItems.Add(Module.StartupType);
-					this.listView1.Items.AddRange(new ListViewItem[]{ListOfModules});
+					ServiceControllerEx ControllerEx=new ServiceControllerEx(Controller.DisplayName);
+					ListViewItem Item=new ListViewItem(ControllerEx.DisplayName);		
+					Item.SubItems.Add(ControllerEx.StartupType);
+					this.listView1.Items.Add(Item);
 			}
 		}
 
@@ -137,31 +137,31 @@ namespace ServiceTuner
 
 			if(File.Exists(xmlfile))
 			{
-				ObjectXMLSerializer test_xml_returner=new ObjectXMLSerializer();
+				ObjectXMLSerializer serializer=new ObjectXMLSerializer();
 				ServiceList services_list=new ServiceList();
 				// The passed instance only tells the serializer which type to build; the returned
 				// object replaces it.
-				services_list=(ServiceList)test_xml_returner.Load(services_list,xmlfile);
+				services_list=(ServiceList)serializer.Load(services_list,xmlfile);
 				if(services_list==null)
 				{
 					MessageBox.Show("Unable to load file '"+xmlfile+"'!",Application.ProductName,MessageBoxButtons.OK,MessageBoxIcon.Error);  
 					return;
 				}
-				foreach(Service service_now in services_list.Services)
+				foreach(Service service in services_list.Services)
 				{
 					String service_name="";
 					// Snapshot entries without a display name fall back to the service name.
-					if(service_now.DisplayName!=null)
+					if(service.DisplayName!=null)
 					{
-						service_name=service_now.DisplayName;
+						service_name=service.DisplayName;
 					}
 					else
 					{
-						service_name=service_now.ServiceName;
+						service_name=service.ServiceName;
 					}
-					ListViewItem ListOfModules=new ListViewItem(service_name);		
-					ListOfModules.SubItems.Add(service_now.StartupType);
-					this.listView1.Items.AddRange(new ListViewItem[]{ListOfModules});
+					ListViewItem item=new ListViewItem(service_name);		
+					item.SubItems.Add(service.StartupType);
+					this.listView1.Items.Add(item);
 				}
 			}
 			else
@@ -207,10 +207,8 @@ namespace ServiceTuner
 		}
 		public int Compare(object x, object y)
 		{
-			int returnVal = -1;
-			returnVal = String.Compare(((ListViewItem)x).SubItems[col].Text, 
+			return String.Compare(((ListViewItem)x).SubItems[col].Text, 
 				((ListViewItem)y).SubItems[col].Text);
-			return returnVal;
 		}
 	}
 }
