@@ -23,8 +23,7 @@ namespace ServiceTuner
 			// Overloads without a format argument always use XML. The passed object must be
 			// non-null because its runtime type picks the XmlSerializer; the deserialized object
 			// replaces it.
-			ObjectToLoad=LoadFromDocumentFormat(ObjectToLoad,XMLFilePathName,null);
-			return  ObjectToLoad;
+			return  LoadFromDocumentFormat(ObjectToLoad,XMLFilePathName,null);
 		}
 
 		public virtual  object Load (object ObjectToLoad,string XMLFilePathName,SerializedFormatType SerializedFormat) 
@@ -60,8 +59,7 @@ namespace ServiceTuner
 
 		public virtual  object Load (object ObjectToLoad,string XMLFilePathName,IsolatedStorageFile isolatedStorageFolder)
 		{
-			ObjectToLoad=LoadFromDocumentFormat(ObjectToLoad,XMLFilePathName,isolatedStorageFolder);
-			return  ObjectToLoad;
+			return  LoadFromDocumentFormat(ObjectToLoad,XMLFilePathName,isolatedStorageFolder);
 		}
 
 		#region Loading Private Methods
@@ -168,9 +166,7 @@ namespace ServiceTuner
 		/// </summary>
 		public virtual  bool Save (object ObjectToSave,string XMLFilePathName) 
 		{
-			bool  isSaved=false;
-			isSaved=SaveToDocumentFormat(ObjectToSave,XMLFilePathName,null);
-			return  isSaved;
+			return  SaveToDocumentFormat(ObjectToSave,XMLFilePathName,null);
 		}
 
 		public virtual  bool Save (object ObjectToSave,string XMLFilePathName,SerializedFormatType SerializedFormat) 
@@ -207,9 +203,7 @@ namespace ServiceTuner
 
 		public virtual  bool Save (object ObjectToSave,string XMLFilePathName,IsolatedStorageFile isolatedStorageFolder) 
 		{
-			bool  isSaved=false;
-			isSaved=SaveToDocumentFormat(ObjectToSave,XMLFilePathName,isolatedStorageFolder);
-			return  isSaved;
+			return  SaveToDocumentFormat(ObjectToSave,XMLFilePathName,isolatedStorageFolder);
 		}
 
 		#endregion
