@@ -210,7 +210,6 @@ namespace ServiceTuner
 
 			// Returns null for drivers and the exception text on failure. The success message is
 			// returned once sc.exe has finished; its exit code is not read.
-			string return_str = "";
 
 			try
 			{	
@@ -228,7 +227,7 @@ namespace ServiceTuner
 				{
 					subkey.Close();
 
-					if(this.Status.ToString().Equals("Running"))
+					if(this.Status==ServiceControllerStatus.Running)
 					{
 						if(this.CanStop)
 						{
@@ -236,8 +235,7 @@ namespace ServiceTuner
 						}
 						else
 						{
-							return_str="Service can not be stopped";
-							return (return_str);
+							return ("Service can not be stopped");
 						}
 					}
 
@@ -251,9 +249,7 @@ namespace ServiceTuner
 					uninstall_process.Start();
 					uninstall_process.StandardOutput.ReadToEnd();
 					uninstall_process.Close();
-					return_str = this.ServiceName + " is unisntalled";
-
-					return (return_str);
+					return (this.ServiceName + " is unisntalled");
 				}
 				else
 				{
